@@ -18,4 +18,20 @@ namespace CardSetup
         public const int LargeUnsupportedVolume = 4095;
         public const int MaxSupportedVolume = 32767;
     }
+
+    public static class VolumeSizeChecker
+    {
+        private const long MB = 1024 * 1024;
+
+        /// <summary>
+        /// Checks a drive's total size against the bytes that will be copied onto it.
+        /// </summary>
+        public static SizeCheckResult Check(long totalSize, long bytesToCopy)
+        {
+            if (totalSize < bytesToCopy) return SizeCheckResult.NotEnoughSize;
+            if (totalSize <= VolumeSize.LargeUnsupportedVolume * MB) return SizeCheckResult.Normal;
+            if (totalSize <= VolumeSize.MaxSupportedVolume * MB) return SizeCheckResult.Large;
+            return SizeCheckResult.ExtraLarge;
+        }
+    }
 }
