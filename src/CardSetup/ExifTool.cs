@@ -80,8 +80,8 @@ namespace CardSetup
 
         private bool IsCameraModelUnknown()
         {
-            // A case-insensitive check for the word anywhere in the model string.
-            return CameraModel.ToLower().Contains("unknown");
+            // An empty string (the tag is missing) or the word anywhere in it, in any case.
+            return CameraModel.Length == 0 || CameraModel.ToLower().Contains("unknown");
         }
 
         private void ReadFirmwareRevision(IEnumerable<string> lines)

@@ -81,9 +81,10 @@ namespace CardSetup.Tests
     {
         /// <summary>
         /// Writes a JPEG holding only EXIF: Make "Canon", the model name, and Canon maker notes
-        /// with the Canon Model ID (tag 0x10) and the firmware revision (tag 0x1E).
+        /// with the Canon Model ID (tag 0x10) and the firmware revision (tag 0x1E). Without an id,
+        /// that entry goes under tag 0xFFFF, which Canon maker notes don't define.
         /// </summary>
-        public static void Write(string path, uint canonModelId, uint firmwareRevision, string modelName)
+        public static void Write(string path, uint? canonModelId, uint firmwareRevision, string modelName)
         {
             var make = Encoding.ASCII.GetBytes("Canon\0");
             var model = Encoding.ASCII.GetBytes(modelName + "\0");
@@ -107,7 +108,7 @@ namespace CardSetup.Tests
             WriteEntry(writer, 0x927C, 7, 2 + 2 * 12 + 4, (uint) makerNoteOffset);
             writer.Write(0);
             writer.Write((short) 2);
-            WriteEntry(writer, 0x10, 4, 1, canonModelId);
+            WriteEntry(writer, (ushort) (canonModelId.HasValue ? 0x10 : 0xFFFF), 4, 1, canonModelId ?? 0);
             WriteEntry(writer, 0x1E, 4, 1, firmwareRevision);
             writer.Write(0);
 

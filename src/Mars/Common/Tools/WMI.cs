@@ -10,14 +10,16 @@ namespace Mars.Common.Tools
         /// </summary>
         public static ManagementObject GetFirstFromWMIQuery(string queryText)
         {
-            var searcher = new ManagementObjectSearcher(queryText);
-            var objEnumerator = searcher.Get().GetEnumerator();
+            using (var searcher = new ManagementObjectSearcher(queryText))
+            using (var results = searcher.Get())
+            using (var objEnumerator = results.GetEnumerator())
+            {
+                ManagementObject wmiObj = null;
+                if (objEnumerator.MoveNext())
+                    wmiObj = objEnumerator.Current as ManagementObject;
 
-            ManagementObject wmiObj = null;
-            if (objEnumerator.MoveNext())
-                wmiObj = objEnumerator.Current as ManagementObject;
-
-            return wmiObj;
+                return wmiObj;
+            }
         }
 
         public static ManagementObjectCollection GetAllFromWMIQuery(string queryText)
