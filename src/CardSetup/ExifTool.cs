@@ -14,7 +14,7 @@ namespace CardSetup
     {
         private const string CanonModelIdTag = "Canon Model ID";
         private const string FirmwareRevisionTag = "Firmware Revision";
-        private const string CamerModelNameTag = "Camera Model Name";
+        private const string CameraModelNameTag = "Camera Model Name";
 
         private readonly TemporaryFile tempFile;
 
@@ -71,7 +71,7 @@ namespace CardSetup
             // or its value is "Unknown Camera Something" string
             if (IsCameraModelUnknown())
             {
-                CameraModel = ReadTagValue(lines, CamerModelNameTag);
+                CameraModel = ReadTagValue(lines, CameraModelNameTag);
             }
 
             // Removes "Canon" anywhere in the value, so "Canon EOS 5D" becomes "EOS 5D".
