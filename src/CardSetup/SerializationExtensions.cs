@@ -31,11 +31,9 @@ namespace CardSetup
         {
             var major = reader.ReadInt32();
             var minor = reader.ReadInt32();
-            var build = reader.ReadInt32();
             var revision = reader.ReadInt32();
-            // The locals are named against the stream order, so swapping them here puts Build and
-            // Revision back in their own slots.
-            return new Version(major, minor, revision, build);
+            var build = reader.ReadInt32();
+            return new Version(major, minor, build, revision);
         }
     }
 }
