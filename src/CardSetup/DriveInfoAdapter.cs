@@ -28,11 +28,10 @@ namespace CardSetup
         /// </summary>
         public static IEnumerable<IDriveInfo> GetDrives(bool removableOnly = true)
         {
-            var share = DriveInfo.GetDrives()
+            return DriveInfo.GetDrives()
                 .Where(driveInfo => !removableOnly || driveInfo.DriveType == DriveType.Removable)
                 .Where(driveInfo => driveInfo.IsReady)
                 .Select(driveInfo => new DriveInfoAdapter(driveInfo));
-            return share;
         }
 
         /// <summary>
@@ -203,8 +202,8 @@ namespace CardSetup
                 var totalSizeStr = GetTotalSizeString(TotalSize);
                 var freeSpaceStr = GetFreeSpaceString(TotalFreeSpace);
 
-                var hasSpace = string.Format("{0} ({1} free)", totalSizeStr, freeSpaceStr);
-                append(hasSpace);
+                var sizeStr = string.Format("{0} ({1} free)", totalSizeStr, freeSpaceStr);
+                append(sizeStr);
 
                 var label = string.IsNullOrWhiteSpace(VolumeLabel) ? "[no label]" : VolumeLabel;
                 append(label);
