@@ -90,11 +90,10 @@ namespace CardSetup
         {
             if (node.Attributes == null) return defaultValue;
 
-            var value = node.Attributes[attributeName];
-            if (value != null)
+            var attribute = node.Attributes[attributeName];
+            if (attribute != null)
             {
-                var booleanValue = Convert.ToBoolean(value.Value);
-                return booleanValue;
+                return Convert.ToBoolean(attribute.Value);
             }
             return defaultValue;
         }
