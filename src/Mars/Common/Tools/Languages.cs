@@ -49,7 +49,7 @@ namespace Mars.Common.Tools
             // Folder names are lowercased before this check, so entries here must be lowercase.
             List<string> notLangDirs = new List<string> { "images" }; // possible another dirs that is known outside of classes
 
-            string[] di = Directory.GetDirectories(Application.StartupPath);
+            string[] dirs = Directory.GetDirectories(Application.StartupPath);
 
             languages.Clear();
             languages.Add(eng); // always add reference language
@@ -59,15 +59,15 @@ namespace Mars.Common.Tools
             // Matching uses case-sensitive string equality against lowercased folder names, so
             // only cultures whose name is all lowercase, such as "de", are picked up. A folder
             // named "en" is dropped because equality goes by id.
-            IEnumerable<Language> languagesFromDi =
-                di.Select(path => new DirectoryInfo(path).Name.ToLowerInvariant())
+            IEnumerable<Language> languagesFromDirs =
+                dirs.Select(path => new DirectoryInfo(path).Name.ToLowerInvariant())
                     .Where(name => !notLangDirs.Contains(name))
                     .Where(name => knownCultures.Any(ci => ci.Name == name))
                     .Select(CultureInfo.GetCultureInfo)
                     .Select(ci => new Language(ci.Name, ci.NativeName, ci.EnglishName))
                     .Where(language => !languages.Contains(language));
 
-            languages.AddRange(languagesFromDi);
+            languages.AddRange(languagesFromDirs);
         }
 
         /// <summary>
